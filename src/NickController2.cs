@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections;
 
 /// <summary>
 /// Movement goes through the CharacterController, so it must sit on the same object.
