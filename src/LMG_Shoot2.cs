@@ -290,7 +290,7 @@ public class LMG_Shoot2 : MonoBehaviour
                 sameShot = false;
                 if (!hit.collider.GetComponentInParent<SheildHandaler2>().IsOnBack() && hit.collider.GetComponentInParent<SheildHandaler2>().absorbCharge < 6)
                 {
-                    CmdAddAbsorbCharge(myObj);
+                    CmdAddAbsorbCharge(hit.collider.GetComponentInParent<SheildHandaler2>().name);
                 }
             }
         }
