@@ -204,8 +204,7 @@ public class TutorialScene
         weaponSelect.defensiveShields = new[] { "capture", "place", "life" };
         weaponSelect.playerCam = camObject;
         weaponSelect.PlayerHud = hud;
-        weaponSelect.Tooltips = new[] { Indicator("Tooltip1", loadoutCanvas), Indicator("Tooltip2", loadoutCanvas) };
-        foreach (var tip in weaponSelect.Tooltips) tip.SetActive(true);
+        weaponSelect.Tooltips = new[] { Child("Tooltip1", loadoutCanvas, Vector3.zero), Child("Tooltip2", loadoutCanvas, Vector3.zero) };
         weaponSelect.inputManager = inputManager;
         weaponSelect.PistolButton = gunButtons[0];
         weaponSelect.ShotgunButton = gunButtons[1];
