@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Net.NetworkInformation;
 using System.Threading;
 using System.Threading.Tasks;
 using UnityEngine;
@@ -55,7 +57,7 @@ public class JobTests
         var output = new StringWriter();
         var console = Console.Out;
         Task.Run(() => StatsServer.Main(new[] { "8089" }));
-        Thread.Sleep(500);
+        SpinWait.SpinUntil(() => IPGlobalProperties.GetIPGlobalProperties().GetActiveTcpListeners().Any(e => e.Port == 8089), 10000);
         Console.SetOut(TextWriter.Synchronized(output));
         Host host;
         try
