@@ -65,9 +65,14 @@ public class Host
     /// <summary>A button on the UI: it calls the player's script method of that name.</summary>
     void Click(string method)
     {
-        var script = scene.playerScripts.FirstOrDefault(s => s.GetType().GetMethod(method ?? "", Type.EmptyTypes) != null);
-        if (script == null) Console.WriteLine("no button calls " + (method ?? "nothing"));
-        else script.GetType().GetMethod(method, Type.EmptyTypes).Invoke(script, null);
+        foreach (var script in scene.playerScripts)
+        {
+            var button = script.GetType().GetMethod(method ?? "", Type.EmptyTypes);
+            if (button == null) continue;
+            button.Invoke(script, null);
+            return;
+        }
+        Console.WriteLine("no button calls " + (method ?? "nothing"));
     }
 
     /// <summary>What the screen shows.</summary>

@@ -98,18 +98,18 @@ public class TutorialScene
         chargeUI.SetActive(false);
         chargeText = Label("ChargeText", chargeUI, true);
         shieldNameUI = Label("ShieldName", hudObject, true);
-        crosshair = Indicator("Crosshair", hudObject);
-        hitInd = Indicator("HitIndicator", hudObject);
-        shieldHit = Indicator("ShieldHitIndicator", hudObject);
-        damagedInd = Indicator("DamagedIndicator", hudObject);
-        flagInHand = Indicator("FlagInHand", hudObject);
+        crosshair = Hidden("Crosshair", hudObject);
+        hitInd = Hidden("HitIndicator", hudObject);
+        shieldHit = Hidden("ShieldHitIndicator", hudObject);
+        damagedInd = Hidden("DamagedIndicator", hudObject);
+        flagInHand = Hidden("FlagInHand", hudObject);
         loadoutCanvas = Child("WeaponSelectCanvas", player, Vector3.zero);
         timerText = Label("TimerText", loadoutCanvas, false);
         deployButton = Child("DeployButton", loadoutCanvas, Vector3.zero);
         gunButtons = Buttons(loadoutCanvas, "Pistol", "Shotgun", "LMG", "SMG");
         shieldButtons = Buttons(loadoutCanvas, "Slow", "Speed", "Knock", "Absorb", "Reflect", "Capture", "Place", "Life", "Clone");
-        var teamCanvas = Indicator("TeamSelectCanvas", player);
-        optionsMenu = Indicator("OptionsMenu", player);
+        var teamCanvas = Hidden("TeamSelectCanvas", player);
+        optionsMenu = Hidden("OptionsMenu", player);
 
         // Before deploy control is off, as RpcDeploy turns it on; the gun script waits for the pick.
         nick.canControl = false;
@@ -285,7 +285,7 @@ public class TutorialScene
         Box(new GameObject("base"), new Vector3(4, 2, 2), true).transform.position = new Vector3(0, 1, -5);
         var stand = Box(new GameObject("FlagStand"), new Vector3(2, 1.5f, 2), false);
         stand.transform.position = new Vector3(0, 0.75f, -8);
-        standFlag = Indicator("StandFlag", stand);
+        standFlag = Hidden("StandFlag", stand);
         stand.AddComponent<flagMan2>().flag = standFlag;
 
         gameManager = new GameObject("GameManager").AddComponent<GameManager2>();
@@ -331,7 +331,7 @@ public class TutorialScene
         return text;
     }
 
-    static GameObject Indicator(string name, GameObject parent)
+    static GameObject Hidden(string name, GameObject parent)
     {
         var go = Child(name, parent, Vector3.zero);
         go.SetActive(false);
@@ -342,7 +342,7 @@ public class TutorialScene
         System.Array.ConvertAll(names, n => Child(n + "Button", parent, Vector3.zero).AddComponent<Image>());
 
     static GameObject[] Guns(GameObject parent) =>
-        new[] { Indicator("pistol", parent), Indicator("shotgun", parent), Indicator("lmg", parent), Indicator("smg", parent) };
+        new[] { Hidden("pistol", parent), Hidden("shotgun", parent), Hidden("lmg", parent), Hidden("smg", parent) };
 
     /// <summary>A private [SerializeField] field, set by reflection as the engine's loader does.</summary>
     static void Set(object script, string field, object value) =>
