@@ -327,6 +327,12 @@ public class LMG_Shoot2 : MonoBehaviour
         hitInd.SetActive(false);
     }
 
+    private IEnumerator sHitIndi(float s)
+    {
+        yield return new WaitForSeconds(s);
+        ShieldHit.SetActive(false);
+    }
+
     private IEnumerator laserTime()
     {
         yield return new WaitForSeconds(0.2f);

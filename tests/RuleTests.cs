@@ -186,9 +186,11 @@ public class RuleTests
         face.AddComponent<BoxCollider>().size = new Vector3(2, 2, 1);
         face.transform.SetParent(holder.transform);
         face.transform.position = new Vector3(0, 1.6f, 5);
-        host.Lines("1 Mouse0", "10");
-        Assert.Equal(1, hand.absorbCharge);
+        host.Lines("1 Mouse0");
         Assert.True(host.scene.shieldHit.activeSelf);
+        host.Lines("9");
+        Assert.Equal(1, hand.absorbCharge);
+        Assert.False(host.scene.shieldHit.activeSelf);
         hand.shieldoutl = false;
         host.Lines("1 Mouse0", "10");
         Assert.Equal(1, hand.absorbCharge);
