@@ -17,8 +17,7 @@ static class Play
     {
         var host = new Host();
         host.scene.turret.enabled = false;
-        foreach (var line in new[] { "click TeamSelectedCanDeploy", "300", "click " + gun, "click " + shield, "click DeployButtonPress", "2" })
-            host.Play(line);
+        host.Lines("click TeamSelectedCanDeploy", "300", "click " + gun, "click " + shield, "click DeployButtonPress", "2");
         return host;
     }
 
