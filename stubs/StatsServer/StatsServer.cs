@@ -35,7 +35,7 @@ public static class StatsServer
         if (request[0] == "POST")
         {
             var fields = new string(body).Split('&', StringSplitOptions.RemoveEmptyEntries)
-                .Select(f => WebUtility.UrlDecode(f.Split('=')[0]) + "=" + WebUtility.UrlDecode(f.Split('=').ElementAtOrDefault(1)));
+                .Select(f => f.Split('=')).Select(p => WebUtility.UrlDecode(p[0]) + "=" + WebUtility.UrlDecode(p.ElementAtOrDefault(1)));
             Console.WriteLine(new Uri(new Uri("http://localhost"), request[1]).AbsolutePath + " " + string.Join(" ", fields));
         }
         var answer = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Type: text/plain\r\nContent-Length: 4\r\nConnection: close\r\n\r\ngood");
