@@ -77,6 +77,10 @@ public class InputManager2 : MonoBehaviour
             {
                 nickController.canControl = canTheyControl;
             }
+            if (selectWeapon)
+            {
+                weaponSelect.canControl = canTheyControl;
+            }
         }
     }
 
@@ -105,6 +109,10 @@ public class InputManager2 : MonoBehaviour
         if (movement)
         {
             nickController.canControl = canTheyControl;
+        }
+        if (selectWeapon)
+        {
+            weaponSelect.canControl = canTheyControl;
         }
     }
 

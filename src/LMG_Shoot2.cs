@@ -92,6 +92,7 @@ public class LMG_Shoot2 : MonoBehaviour
     void OnEnable()
     {
         currentAmmo = maxAmmo;
+        isReloading = false;
     }
 
     // Fires every frame, looking for the applicable keys, accessing the animators for shooting

@@ -288,7 +288,7 @@ public class NickController2 : MonoBehaviour {
         // Sprinting logic
         if (forwardSpeed > 0 && sideSpeed == 0)
         {
-            movement *= sprintMultiplier;
+            movement = new Vector3(movement.x * sprintMultiplier, movement.y, movement.z * sprintMultiplier);
         }
 
         // Enable/disable test
@@ -321,6 +321,7 @@ public class NickController2 : MonoBehaviour {
             // Side
             else if (sideSpeed > 0 || sideSpeed < 0)
             {
+                playerAnim.SetBool("isRunning", false);
                 playerAnim.SetBool("isSidding", true);
             }
             // Idle

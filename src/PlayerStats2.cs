@@ -332,6 +332,7 @@ public class PlayerStats2 : MonoBehaviour {
 
     public void SpawnImmune()
     {
+		canDie = false;
 		StartCoroutine ("spawnI");
     }
 
@@ -351,13 +352,15 @@ public class PlayerStats2 : MonoBehaviour {
 
 	/// <summary>
 	/// Each charge adds 100 shield above the saved value, even past maxShieldHealth; decay then
-	/// removes it 1 point every 0.25 s, so a full 100 takes about 25 s.
+	/// removes it 1 point every 0.25 s, so a full 100 takes about 25 s. A charge used while a decay
+	/// runs keeps the saved value of the first.
 	/// </summary>
 	public void ChargeUse() {
 	
 		if(charges > 0) {
 			charges--;
-			shieldHealthSave = currentShieldHealth;
+			if(!decayOn)
+				shieldHealthSave = currentShieldHealth;
 			currentShieldHealth += 100;
 			decayOn = true;
 			StartCoroutine (shieldHealthDecay (shieldHealthSave));
@@ -367,8 +370,8 @@ public class PlayerStats2 : MonoBehaviour {
 	IEnumerator shieldHealthDecay(int shieldHSave) {
 	
 		yield return new WaitForSeconds (0.25f);
-		// decayOn is shared, so a second charge starts a second chain; both drain together until
-		// the lowest saved value is reached, which doubles the decay rate.
+		// decayOn is shared, so a second charge starts a second chain with the same saved value;
+		// both drain together until it is reached, which doubles the decay rate.
 		if (currentShieldHealth > shieldHSave && decayOn) {
 						currentShieldHealth -= 1;
 						StartCoroutine (shieldHealthDecay (shieldHSave));

@@ -298,6 +298,9 @@ public class SheildHandaler2 : MonoBehaviour {
 	/// </summary>
 	public void sDie() {
 		hasShield = false;
+		shieldoutf = false;
+		shieldoutl = false;
+		shieldoutr = false;
 			shields [shieldIndex].SetActive (false);
 			shields [shieldIndex].transform.localPosition = backV;
 			shields [shieldIndex].transform.localEulerAngles = backQ;

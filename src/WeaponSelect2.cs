@@ -380,6 +380,7 @@ public class WeaponSelect2 : MonoBehaviour {
 
 	//-------------UPDATE GUNS------------
 	public void RpcWeaponSelected(string wName) {
+		Behaviour oldScript = GunScripts[GunScriptIndex];
 		// Matching is by GameObject name, so FPWeapons children must be named exactly "pistol",
 		// "shotgun", "lmg" or "smg".
 		foreach(GameObject weapon in FPWeapons) {
@@ -392,7 +393,7 @@ public class WeaponSelect2 : MonoBehaviour {
 			}
 		}
 		// GunScripts must hold at least five entries: index 0 is the fallback and 1 to 4 map to
-		// the guns. Scripts enabled on earlier picks are not disabled here.
+		// the guns. The script of the earlier pick is disabled unless it is the same one.
 		if(wName == "pistol") {
 			GunScriptIndex = 1;
 			GunScripts[GunScriptIndex].enabled = true;
@@ -412,6 +413,9 @@ public class WeaponSelect2 : MonoBehaviour {
 		else {
 			GunScriptIndex = 0;
 			GunScripts[GunScriptIndex].enabled = true;
+		}
+		if(oldScript != GunScripts[GunScriptIndex]) {
+			oldScript.enabled = false;
 		}
 	}
 

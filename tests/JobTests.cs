@@ -46,9 +46,15 @@ public class JobTests
         Assert.Equal("Absorber", s.stats.trueName);
         Assert.Equal(300, s.stats.currentShieldHealth);
         Assert.Equal("lmg", s.weaponSelect.CurrentWeapon);
+        var shotgunScript = new GameObject("ShotgunScript").AddComponent<Behaviour>();
+        shotgunScript.enabled = false;
+        s.weaponSelect.GunScripts[2] = shotgunScript;
         host.Play("click DeployButtonPress");
         Assert.Equal("shotgun", s.weaponSelect.CurrentWeapon);
-        Assert.True(s.fpGuns[1].activeSelf);
+        Assert.True(s.fpGuns[1].activeSelf && shotgunScript.enabled);
+        host.Lines("click SelectLmg", "click DeployButtonPress");
+        Assert.True(s.lmg.enabled);
+        Assert.False(shotgunScript.enabled);
     }
 
     [Fact]
@@ -98,14 +104,19 @@ public class JobTests
         Assert.Equal(90f, t.rotation.eulerAngles.y, 1);
         Assert.Equal(300f, host.scene.fpCam.transform.localEulerAngles.x, 1);
         host.Play("1 Space");
-        Assert.True(t.position.y > 1);
+        var jumpY = t.position.y;
+        Assert.True(jumpY > 1);
         Assert.Equal(14 * 0.75f, host.scene.nick.movementSpeed, 2);
         host.Play("60");
         Assert.Equal(1f, t.position.y, 2);
         Assert.Equal(14f, host.scene.nick.movementSpeed);
+        host.Play("1 Space W");
+        Assert.Equal(jumpY, t.position.y, 3);
+        host.Play("60");
+        var x = t.position.x;
         host.scene.nick.canControl = false;
         host.Play("10 W");
-        Assert.Equal(7f, t.position.x, 1);
+        Assert.Equal(x, t.position.x);
     }
 
     [Fact]
@@ -123,6 +134,12 @@ public class JobTests
         Assert.False(s.laser.enabled);
         host.Play("30 Mouse0");
         Assert.Equal(25, s.lmg.currentAmmo);
+        host.Play("1 R");
+        s.player.SetActive(false);
+        host.Play("1");
+        s.player.SetActive(true);
+        host.Lines("10", "1 Mouse0");
+        Assert.Equal(29, s.lmg.currentAmmo);
     }
 
     [Fact]
@@ -192,6 +209,8 @@ public class JobTests
         Assert.Equal(296, s.stats.currentShieldHealth);
         host.Play("1 LeftShift");
         Assert.Equal(2, s.stats.charges);
+        host.Lines("1 Mouse1", "1500");
+        Assert.Equal(200, s.stats.currentShieldHealth);
 
         host = Play.Deployed("SelectShieldAbsorb");
         s = host.scene;

@@ -17,7 +17,8 @@ static class Play
     {
         var host = new Host();
         host.scene.turret.enabled = false;
-        host.Lines("click TeamSelectedCanDeploy", "300", "click " + gun, "click " + shield, "click DeployButtonPress", "2");
+        // 121 frames: past the 2 s of spawn immunity.
+        host.Lines("click TeamSelectedCanDeploy", "300", "click " + gun, "click " + shield, "click DeployButtonPress", "121");
         return host;
     }
 
