@@ -230,8 +230,7 @@ public class LMG_Shoot2 : MonoBehaviour
         }
 
         // Just UI updates
-        float t = (float)currentAmmo / (float)maxAmmo;
-        ammoSlider.value = t;
+        ammoSlider.value = (float)currentAmmo / maxAmmo;
 
         ammoText.text = currentAmmo.ToString();
     }
@@ -249,8 +248,6 @@ public class LMG_Shoot2 : MonoBehaviour
         }
         if (hit.collider.name == "BlueCarl")
         {
-            string myObj = string.Empty;
-
             this.hitInd.SetActive(true);
 
             // sameShot limits the speed-charge gain to one per shot.
@@ -268,7 +265,6 @@ public class LMG_Shoot2 : MonoBehaviour
         }
         if (hit.collider.tag == "shield")
         {
-            string myObj = string.Empty;
             this.ShieldHit.SetActive(true);
             StartCoroutine("sHitIndi", 0.15f);
 

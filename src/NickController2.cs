@@ -145,9 +145,7 @@ public class NickController2 : MonoBehaviour {
             // Rotation for turning. Don't want radial rotation, so don't apply to the up and down input.
             float rotLeftRight = Input.GetAxisRaw("Mouse X") * mouseSensitivity;
 
-            // horizontalRecoilAmount * Time.deltaTime
-            float p = horizontalRecoilAmount * Time.deltaTime;
-            rotLeftRight += p;
+            rotLeftRight += horizontalRecoilAmount * Time.deltaTime;
 
             // Apply to the players transform
             transform.Rotate(0, rotLeftRight + horizontalRotation, 0);
@@ -156,9 +154,7 @@ public class NickController2 : MonoBehaviour {
             // Background rotation -> Not radial
             verticalRotation -= Input.GetAxisRaw("Mouse Y") * mouseSensitivity;
 
-            // verticalRecoilAmount * Time.deltaTime
-            float t = verticalRecoilAmount * Time.deltaTime;
-            verticalRotation -= t;
+            verticalRotation -= verticalRecoilAmount * Time.deltaTime;
 
             // Don't want to move off any tranforms.
             verticalRotation = Mathf.Clamp(verticalRotation, -upDownRange, upDownRange);

@@ -71,13 +71,11 @@ public class PlayerStats2 : MonoBehaviour {
 		}
 		// Float division gives the 0..1 slider fraction, e.g. 75 / 100 = 0.75; integer division
 		// would give 0 for anything below full.
-		float calcHealth = (float)currentHealth / (float)maxHealth;
-		healthSlider.value = calcHealth;
+		healthSlider.value = (float)currentHealth / maxHealth;
 		healthText.text = currentHealth.ToString ();
 
 		if(shieldHand.hasShield){
-			float calcShield = (float)currentShieldHealth / (float)maxShieldHealth;
-			shieldSlider.value = calcShield;
+			shieldSlider.value = (float)currentShieldHealth / maxShieldHealth;
 			shieldText.text = currentShieldHealth.ToString ();
 			if(shieldHand.shieldName == "capture") {
 				chargeText.text = charges.ToString();
@@ -100,8 +98,6 @@ public class PlayerStats2 : MonoBehaviour {
 				// Each pickup adds half of maxShieldHealth, capped at the maximum: at 200 max, 150
 				// becomes 200 rather than 250. Nothing happens when the shield is already full.
 				if(other.gameObject.name == "g1" && currentShieldHealth < maxShieldHealth) {
-				bool eCheck = true;
-						if (eCheck) {
 								if (currentShieldHealth + (maxShieldHealth / 2) > maxShieldHealth) {
 										currentShieldHealth = maxShieldHealth;
 								} else {
@@ -110,40 +106,30 @@ public class PlayerStats2 : MonoBehaviour {
 						// The g pickups are removed through dummyKill after use; the p pickups
 						// stay in place.
 						other.GetComponent<dummyKill>().death();
-				}
 		}
 				if(other.gameObject.name == "g2" && currentShieldHealth < maxShieldHealth) {
-				bool e2Check = true;
-						if (e2Check) {
 								if (currentShieldHealth + (maxShieldHealth / 2) > maxShieldHealth) {
 										currentShieldHealth = maxShieldHealth;
 								} else {
 										currentShieldHealth += maxShieldHealth / 2;
 								}
 						other.GetComponent<dummyKill>().death();
-				}
 		}
 		if(other.gameObject.name == "p1" && currentShieldHealth < maxShieldHealth ) {
-			bool pCheck = true;
-			if(pCheck) {
 				if (currentShieldHealth + (maxShieldHealth / 2) > maxShieldHealth) {
 					currentShieldHealth = maxShieldHealth;
 				} 
 				else {
 					currentShieldHealth += maxShieldHealth / 2;
 				}
-			}
 		}
 		if(other.gameObject.name == "p2" && currentShieldHealth < maxShieldHealth ) {
-			bool pCheck2 = true;
-			if(pCheck2) {
 				if (currentShieldHealth + (maxShieldHealth / 2) > maxShieldHealth) {
 					currentShieldHealth = maxShieldHealth;
 				} 
 				else {
 					currentShieldHealth += maxShieldHealth / 2;
 				}
-			}
 		}
 	}
 

@@ -236,8 +236,7 @@ public class SheildHandaler2 : MonoBehaviour {
 	/// spread, and the back restores zero spread.
 	/// </summary>
 	public void RpcShieldFront() {
-		string wepCheck = WeaponSelectScript.CurrentWeapon;
-		if(wepCheck == "lmg") {
+		if(WeaponSelectScript.CurrentWeapon == "lmg") {
 			lmgScript.noGun();
 			lmgScript.bulletDev = 0f;
 		}
@@ -246,8 +245,7 @@ public class SheildHandaler2 : MonoBehaviour {
 		Debug.Log ("WORK!!!");
 	}
 	public void RpcShieldBack() {
-		string wepCheck = WeaponSelectScript.CurrentWeapon;
-		if(wepCheck == "lmg") {
+		if(WeaponSelectScript.CurrentWeapon == "lmg") {
 			lmgScript.Gun ();
 			lmgScript.bulletDev = 0f;
 		}
@@ -256,8 +254,7 @@ public class SheildHandaler2 : MonoBehaviour {
 	}
 
 	public void RpcShieldRight() {
-		string wepCheck = WeaponSelectScript.CurrentWeapon;
-		if(wepCheck == "lmg") {
+		if(WeaponSelectScript.CurrentWeapon == "lmg") {
 			lmgScript.Gun ();
 			lmgScript.bulletDev = .04f;
 		}
@@ -265,8 +262,7 @@ public class SheildHandaler2 : MonoBehaviour {
 		shields [shieldIndex].transform.localEulerAngles = rightQ;
 	}
 	public void RpcShieldLeft() {
-		string wepCheck = WeaponSelectScript.CurrentWeapon;
-		if(wepCheck == "lmg") {
+		if(WeaponSelectScript.CurrentWeapon == "lmg") {
 			lmgScript.Gun ();
 			lmgScript.bulletDev = .04f;
 		}
@@ -282,8 +278,7 @@ public class SheildHandaler2 : MonoBehaviour {
 		shields [shieldIndex].transform.localPosition = posi;
 		shields [shieldIndex].transform.localEulerAngles = angll;
 		if(isFrnt) {
-			string wepCheck = WeaponSelectScript.CurrentWeapon;
-			if(wepCheck == "lmg") {
+			if(WeaponSelectScript.CurrentWeapon == "lmg") {
 				lmgScript.noGunThird();
 			}
 		}
@@ -306,8 +301,7 @@ public class SheildHandaler2 : MonoBehaviour {
 			shields [shieldIndex].transform.localEulerAngles = backQ;
 		
 		
-		string wepCheck = WeaponSelectScript.CurrentWeapon;
-		if(wepCheck == "lmg") {
+		if(WeaponSelectScript.CurrentWeapon == "lmg") {
 			lmgScript.Gun ();
 		}
 	}

@@ -45,15 +45,14 @@ public class dummyShot : MonoBehaviour {
 			if (shootRay){
 				RaycastHit hitInfo = new RaycastHit();
 
-				Transform originT = laserOrigin;
 				// Each axis jitters within ±(0.1 + bulletDev); with bulletDev 0.2 that is ±0.3
 				// added to a unit forward vector.
 				xDev = UnityEngine.Random.Range(-0.1f - bulletDev, 0.1f + bulletDev);
 				zDev = UnityEngine.Random.Range(-0.1f - bulletDev, 0.1f + bulletDev);
 				yDev = UnityEngine.Random.Range(-0.1f - bulletDev, 0.1f + bulletDev);
-				Vector3 direction = originT.forward + new Vector3 (xDev, zDev, yDev);
+				Vector3 direction = laserOrigin.forward + new Vector3 (xDev, zDev, yDev);
 
-				Ray ray = new Ray (originT.position, direction);
+				Ray ray = new Ray (laserOrigin.position, direction);
 				debugRay = ray;
 				if(Physics.Raycast(ray, out hitInfo, 1000f, mask))
 				{					
