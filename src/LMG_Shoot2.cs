@@ -151,7 +151,7 @@ public class LMG_Shoot2 : MonoBehaviour
             sameShot = true;
             // Counts shots already fired from this magazine before the decrement; with maxAmmo 30
             // and currentAmmo 28 it is 2, so the recoil arrays need at least maxAmmo entries.
-            int multiSpeed = maxAmmo - currentAmmo;
+            int shotIndex = maxAmmo - currentAmmo;
             currentAmmo--;
 
 
@@ -181,8 +181,8 @@ public class LMG_Shoot2 : MonoBehaviour
 
 
             nickController.recoilTime = recoilTime;
-            nickController.verticalRecoilAmount = vertRecoilEachShot[multiSpeed];
-            nickController.horizontalRecoilAmount = horizRecoilEachShot[multiSpeed];
+            nickController.verticalRecoilAmount = vertRecoilEachShot[shotIndex];
+            nickController.horizontalRecoilAmount = horizRecoilEachShot[shotIndex];
             // Value 2 tells NickController2 to reset its recoil timer next frame before applying
             // recoil.
             nickController.applyRecoil = 2;

@@ -66,7 +66,7 @@ public class NickController2 : MonoBehaviour {
     private float changeDuration;
     public int speedCharges;
 
-    private bool isRunning;
+    private bool isSpeedChanged;
 
     public Camera playerCam;
     bool increaseFOV;
@@ -334,7 +334,7 @@ public class NickController2 : MonoBehaviour {
             playerAnim.SetBool("isSidding", false);
         }
 
-        if (isRunning)
+        if (isSpeedChanged)
         {
             // Speed changes count down and then restore originalMoveSpeed; a new effect overwrites
             // any active one instead of stacking.
@@ -346,7 +346,7 @@ public class NickController2 : MonoBehaviour {
             else
             {
                 movementSpeed = originalMoveSpeed;
-                isRunning = false;
+                isSpeedChanged = false;
             }
         }
     }
@@ -356,10 +356,10 @@ public class NickController2 : MonoBehaviour {
     {
         changeSpeed = newSpeed;
         changeDuration = dur;
-        isRunning = true;
+        isSpeedChanged = true;
 
         increaseFOV = true;
-        StartCoroutine(speed3Timer());
+        StartCoroutine(speedChangeTimer());
     }
 
     void OnTriggerEnter(Collider col)
@@ -402,7 +402,7 @@ public class NickController2 : MonoBehaviour {
         changeSpeed = -4.0f;
         changeDuration = 2f;
         decreaseFOV = true;
-        isRunning=true;
+        isSpeedChanged=true;
         StartCoroutine(slowerTimer());
     }
 
@@ -418,7 +418,7 @@ public class NickController2 : MonoBehaviour {
         changeSpeed = 4.0f;
         changeDuration = 2f;
         increaseFOV = true;
-        isRunning = true;
+        isSpeedChanged = true;
         StartCoroutine(speedTimer());
     }
 
@@ -480,19 +480,19 @@ public class NickController2 : MonoBehaviour {
                 increaseFOV = true;
                 changeSpeed = 7.0f;
                 changeDuration = 1f;
-                isRunning = true;
+                isSpeedChanged = true;
                 StartCoroutine(speedChargeCooldown());
-                StartCoroutine(speed2Timer());
+                StartCoroutine(speedChargeTimer());
             }
         }
     }
-    private IEnumerator speed2Timer()
+    private IEnumerator speedChargeTimer()
     {
         yield return new WaitForSeconds(1);
         normalFOV = true;
     }
 
-    private IEnumerator speed3Timer()
+    private IEnumerator speedChangeTimer()
     {
         yield return new WaitForSeconds(3);
         normalFOV = true;

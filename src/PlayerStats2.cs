@@ -223,9 +223,9 @@ public class PlayerStats2 : MonoBehaviour {
 	/// and the first one must be named "Ground".
 	/// </summary>
 	bool testGround(Vector3 pos){
-		RaycastHit outt;
-		if (Physics.Raycast (pos, Vector3.down, out outt, 10000f, 1 << 8)) {
-			if(outt.collider.gameObject.name == "Ground"){
+		RaycastHit hit;
+		if (Physics.Raycast (pos, Vector3.down, out hit, 10000f, 1 << 8)) {
+			if(hit.collider.gameObject.name == "Ground"){
 				return true;
 			}
 			else{
@@ -242,7 +242,7 @@ public class PlayerStats2 : MonoBehaviour {
 		TakeDamage(dmg,string.Empty);
 	}
 
-	void RpcDie (Vector3 plyerPos, bool needsPos) {
+	void RpcDie (Vector3 playerPos, bool needsPos) {
 			gameObject.transform.position = fspawnPos;
 			gameObject.transform.rotation = fspawnRot;
 			weaponSelect.ResetBulletDev ();

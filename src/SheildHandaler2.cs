@@ -272,12 +272,12 @@ public class SheildHandaler2 : MonoBehaviour {
 
 	/// <summary>
 	/// Applies a pose for the shield at shieldIndex; the gun is only hidden for the third-person
-	/// view when isFrnt is set.
+	/// view when isFront is set.
 	/// </summary>
-	public void OPShieldPos (Vector3 posi, Vector3 angll, bool isFrnt) {
-		shields [shieldIndex].transform.localPosition = posi;
-		shields [shieldIndex].transform.localEulerAngles = angll;
-		if(isFrnt) {
+	public void OPShieldPos (Vector3 pos, Vector3 angles, bool isFront) {
+		shields [shieldIndex].transform.localPosition = pos;
+		shields [shieldIndex].transform.localEulerAngles = angles;
+		if(isFront) {
 			if(WeaponSelectScript.CurrentWeapon == "lmg") {
 				lmgScript.noGunThird();
 			}

@@ -66,8 +66,8 @@ public class WeaponSelect2 : MonoBehaviour {
 	/// Stats endpoints; each deploy posts one shield name and one gun name, and the responses are
 	/// never read.
 	/// </summary>
-	private string ShieldLoginURL = "http://game-stats.example/ShieldData.php";
-	private string GunLoginURL = "http://game-stats.example/GunData.php";
+	private string ShieldDataURL = "http://game-stats.example/ShieldData.php";
+	private string GunDataURL = "http://game-stats.example/GunData.php";
 
 	Color buttonColor = new Color32(50, 50, 50, 255);
 	Color buttonColor2 = new Color32(61, 114, 63, 255);
@@ -322,19 +322,19 @@ public class WeaponSelect2 : MonoBehaviour {
 
 		// The stats server expects "slower"; the slow button already sends "slower", so this
 		// mapping only matters if "slow" arrives from somewhere else.
-		string q = CurrentShieldName;
+		string shieldPost = CurrentShieldName;
 		if(CurrentShieldName == "slow") {
-			q = "slower";
+			shieldPost = "slower";
 		}
 		// Immunity is granted before the stats posts are sent, and does not wait on them.
 		GetComponent<PlayerStats2>().SpawnImmune();
 					WWWForm shieldform = new WWWForm();
-					shieldform.AddField("shieldPost", q);
-					WWW shieldw = new WWW (ShieldLoginURL, shieldform);
+					shieldform.AddField("shieldPost", shieldPost);
+					WWW shieldw = new WWW (ShieldDataURL, shieldform);
 
 					WWWForm gunform = new WWWForm();
 					gunform.AddField("gunPost", CurrentWeapon);
-					WWW gunw = new WWW (GunLoginURL, gunform);
+					WWW gunw = new WWW (GunDataURL, gunform);
 	}
 
 	public void RpcShieldAlive() {

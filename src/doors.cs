@@ -5,27 +5,27 @@ using UnityEngine.Networking;
 public class doors : NetworkBehaviour {
     bool isColliding = false;
     bool isColliding2 = false;
-    void OnTriggerEnter(Collider d) {
+    void OnTriggerEnter(Collider other) {
         if (isColliding)
             return;
         isColliding = true;
         // Only the local player's object sends the command, so one step sends one request.
-        if (d.gameObject.tag == "doorMat" && isLocalPlayer) {
-            string doorID = d.gameObject.GetComponent<doorNumber>().doorName;
+        if (other.gameObject.tag == "doorMat" && isLocalPlayer) {
+            string doorID = other.gameObject.GetComponent<doorNumber>().doorName;
             CmdOpenDoor(doorID);
         }
     }
 
 	//if the matt stops colliding with a collider   
 	
-    void OnTriggerExit(Collider dd) {
+    void OnTriggerExit(Collider other) {
         if (isColliding2)
             return;
         isColliding2 = true;
-        if (dd.gameObject.tag == "doorMat" && isLocalPlayer) {
+        if (other.gameObject.tag == "doorMat" && isLocalPlayer) {
             Debug.Log("Door Close!!");
-            string doorID = dd.gameObject.GetComponent<doorNumber>().doorName;
-            CmdCloseDoor(doorID, dd.gameObject.name);
+            string doorID = other.gameObject.GetComponent<doorNumber>().doorName;
+            CmdCloseDoor(doorID, other.gameObject.name);
         }
     }
     /// <summary>
