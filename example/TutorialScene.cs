@@ -75,7 +75,7 @@ public class TutorialScene
 
         // Three shields; child 0 is the collider, standing clear of the body's box.
         shields = new GameObject[3];
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < shields.Length; i++)
         {
             shields[i] = Child("shield" + (i + 1), player, shieldHand.backV);
             var collider = Box(Child("shieldFace", shields[i], new Vector3(0, 0, -1.3f)), new Vector3(0.8f, 1.8f, 0.8f), false);
@@ -133,9 +133,9 @@ public class TutorialScene
         lmg.reloadTime = 2;
         lmg.maxAmmo = 30;
         lmg.recoilTime = 0.1f;
-        lmg.vertRecoilEachShot = new float[30];
-        lmg.horizRecoilEachShot = new float[30];
-        for (int i = 0; i < 30; i++) lmg.vertRecoilEachShot[i] = 10;
+        lmg.vertRecoilEachShot = new float[lmg.maxAmmo];
+        lmg.horizRecoilEachShot = new float[lmg.maxAmmo];
+        for (int i = 0; i < lmg.maxAmmo; i++) lmg.vertRecoilEachShot[i] = 10;
         lmg.crosshair = crosshair;
         lmg.hitInd = hitInd;
         lmg.playerCam = camObject.transform;

@@ -199,7 +199,7 @@ public class NickController2 : MonoBehaviour {
                 // jump just above a surface.
                 Vector3 posToDraw = transform.position - new Vector3(0, cc.height / 2, 0);
                 RaycastHit hit;
-                if (Physics.Raycast(posToDraw, new Vector3(0, -1, 0), out hit, jumpRayMaxDist))
+                if (Physics.Raycast(posToDraw, Vector3.down, out hit, jumpRayMaxDist))
                     if (canControl == true)
                     {
                         verticalVelocity = jumpForce;
@@ -384,7 +384,7 @@ public class NickController2 : MonoBehaviour {
 
         Vector3 posToDraw = transform.position - new Vector3(0, cc.height / 2, 0);
         RaycastHit hit;
-        if (Physics.Raycast(posToDraw, new Vector3(0, -1, 0), out hit, 0.2f))
+        if (Physics.Raycast(posToDraw, Vector3.down, out hit, 0.2f))
         {
             // Attempt to fix the jumps at the bottom of really close surfaces
             cc.Move(new Vector3(0, -hit.distance, 0));
